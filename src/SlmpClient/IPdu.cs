@@ -1,0 +1,10 @@
+namespace SlmpClient
+{
+    /// <summary>
+    /// SLMPフレーム インターフェース
+    /// </summary>
+    interface IPdu
+    {
+        byte[] GetBinaryFrame();
+    }
+}
