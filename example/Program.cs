@@ -1,6 +1,7 @@
 // EZSocket のサンプル: 模擬 iQ-R PLC（stubs/EZSocketWrapper のスタンドイン）に接続して読み書きする
 using System;
 using System.Collections.Generic;
+using System.Text;
 using System.Threading;
 using EZSocket;
 using EZSocketWrapper;
@@ -11,10 +12,11 @@ namespace EZSocketExample
     {
         static void Main()
         {
-            //模擬 iQ-R PLC（USB接続）：CC-Link IE Field マスターユニット
+            //模擬 iQ-R PLC（USB接続）：CC-Link IE Field マスターユニットと IO-Link マスターユニット
             var plc = new SimulatedPlc("R04CPU", "R-0001", ConnectType.Usb);
             plc.Units.Add(new PlcUnitInfo { UnitType = PlcUnitType.CC_IEF, XyTop = 4 });
             plc.WriteDevice(@"U4\G20557", new ulong[] { 0x4353, 0x472D, 0x3355, 0x302D, 0x0034 }); //局1の形名 "SC-GU3-04"
+            plc.IoLinkMasters.Add(new SimulatedIoLinkMaster(1, 2, 0x10));
             SimulatedNetwork.Plcs.Add(plc);
             SimulatedNetwork.SupportCpuTypes.Add(new KeyValuePair<int, string>(0x4801, "R04CPU"));
 
@@ -44,6 +46,13 @@ namespace EZSocketExample
                     }
                 }
             }
+
+            //IO-Link ISDU パラメータ（アプリケーション固有タグ）の書込みと読出し
+            byte errorCode;
+            byte additionalCode;
+            manager.SLMP_ISDUWrite(cpu, 1, 0x0018, 0, Encoding.ASCII.GetBytes("TAG-01"), 1, 2, 0x10, out errorCode, out additionalCode);
+            byte[] tag = manager.SLMP_ISDURead(cpu, 1, 0x0018, 0, 1, 2, 0x10, out errorCode, out additionalCode);
+            Console.WriteLine("ISDU 0x0018: " + Encoding.ASCII.GetString(tag) + " (error 0x" + errorCode.ToString("X2") + ")");
 
             manager.End();
         }
