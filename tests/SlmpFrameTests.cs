@@ -120,7 +120,15 @@ namespace EZSocketTests
             byte[] request = WithHeader(Create(name)).CreateRequestFrame();
             byte[] answer = Answer(request, data);
 
-            Assert.True(WithHeader(Create(name)).GetResponseResult(answer));
+            ISlmpCmd cmd = WithHeader(Create(name));
+            Assert.True(cmd.GetResponseResult(answer));
+            //前の正しい応答のあとのnull、ヘッダ不足、DL不足の応答も失敗
+            byte[] noDl = (byte[])answer.Clone();
+            noDl[11] = 1;
+            foreach (byte[] bad in new[] { null, answer.Take(14).ToArray(), noDl })
+            {
+                Assert.False(cmd.GetResponseResult(bad), name + " after answer");
+            }
             foreach (int field in new[] { 0, 2, 6, 7, 8 })
             {
                 byte[] wrong = (byte[])answer.Clone();

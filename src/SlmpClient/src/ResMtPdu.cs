@@ -73,6 +73,10 @@ namespace SlmpClient
         /// <returns>ResDataに成功したらデバイスID要求応答電文を返す</returns>
         public byte[] GetResData(byte[] resFrame)
         {
+            //前の応答のFTypeとデータを残さない
+            fType = 0;
+            resData = new byte[0];
+
             //引数チェック
             if (resFrame == null)
             {
