@@ -36,6 +36,11 @@ namespace EZSocketTests
 
             manager.End();
             Assert.NotEqual(0, ReadOneWord(false));
+
+            //製造番号のわからないCPUどうしは同じCPUとみなさない
+            manager.EZSocketOpen(UsbCpu("R04CPU", null));
+            Assert.Equal(0, manager.EZSocketOpen(UsbCpu("Q03UDVCPU", null)));
+            Assert.Equal(0, ReadOneWord(false));
         }
 
         [Fact]

@@ -196,7 +196,7 @@ namespace EZSocket
             {
                 if( nowOpenCpuInfo != null)
                 {
-                    if (nowOpenCpuInfo.ProductNum == cpuinfo.ProductNum)
+                    if (nowOpenCpuInfo.ProductNum != null && nowOpenCpuInfo.ProductNum == cpuinfo.ProductNum)
                     {
                         return result;
                     }
@@ -529,7 +529,7 @@ namespace EZSocket
                 byte[] vData = null;
                 eswSpuW.GetSLMPData(ref recSpot, ref size, ref vData);
 
-                frm.GetResponseResult(vData);
+                if (!frm.GetResponseResult(vData)) return frm.ResParameterValue;
 
                 errorCode = vData[24]; //有効な終了コード(終了コードとは一部内容が異なります)
                 additionalCode = vData[23]; //追加終了コード情報
@@ -590,7 +590,7 @@ namespace EZSocket
                 byte[] vData = null;
                 eswSpuW.GetSLMPData(ref recSpot, ref size, ref vData);
 
-                frm.GetResponseResult(vData);
+                if (!frm.GetResponseResult(vData)) return;
 
                 errorCode = vData[24]; //有効な終了コード(終了コードとは一部内容が異なります)
                 additionalCode = vData[23]; //追加終了コード情報
@@ -903,7 +903,7 @@ namespace EZSocket
 			sb.Append("\\G");
 			sb.Append(regTotalNumbOfConnectedDevices); 
             ulong[] retLinkScandata = null;
-            EZDeviceBlockReadDirect(ccMaster.IsIQR, (uint)size, sb.ToString(), ref retLinkScandata, false);
+            if (EZDeviceBlockReadDirect(ccMaster.IsIQR, (uint)size, sb.ToString(), ref retLinkScandata, false) != 0) return;
 
             ccMaster.TotalNumbOfConnectedDevices = (int)retLinkScandata[0];
 
@@ -922,7 +922,7 @@ namespace EZSocket
 				sb.Append("\\G");
 				sb.Append(sbNumber);
                 ulong[] retValue = null;
-                EZDeviceBlockReadDirect(ccMaster.IsIQR, ccSigInfoSize, sb.ToString(), ref retValue, false);
+                if (EZDeviceBlockReadDirect(ccMaster.IsIQR, ccSigInfoSize, sb.ToString(), ref retValue, false) != 0) return;
 
 
 				ushort lSigInfo = 0;
@@ -969,7 +969,7 @@ namespace EZSocket
 						sb.Append("\\G");
 						sb.Append(rInfoNum);
                         ulong[] retrInfo = null;
-                        EZDeviceBlockReadDirect(ccMaster.IsIQR, 1, sb.ToString(), ref retrInfo, false);
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 1, sb.ToString(), ref retrInfo, false) != 0) return;
 
                         ccSlaveInfo.StationInfo = (int)retrInfo[0];
 
@@ -982,7 +982,7 @@ namespace EZSocket
                         sb.Append(rwrI);
                         ulong[] retRwrI = null;
 
-                        EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false);
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false) != 0) return;
 
                         ccSlaveInfo.rxOffset = (uint)retRwrI[0];
                         ccSlaveInfo.rxSize = (uint)retRwrI[1];
@@ -995,7 +995,7 @@ namespace EZSocket
                         sb.Append(ryI);
                         ulong[] retRyI = null;
 
-                        EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRyI, false);
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRyI, false) != 0) return;
 
                         ccSlaveInfo.ryOffset = (uint)retRyI[0];
                         ccSlaveInfo.rySize = (uint)retRyI[1];
@@ -1008,7 +1008,7 @@ namespace EZSocket
                         sb.Append(rwrI2);
 						ulong[] retRwrI2 = null;
 
-                        EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI2, false);
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI2, false) != 0) return;
 
                         ccSlaveInfo.rwrOffset = (uint)retRwrI2[0];
                         ccSlaveInfo.rwrSize = (uint)retRwrI2[1];
@@ -1020,7 +1020,7 @@ namespace EZSocket
 						sb.Append("\\G");
                         sb.Append(rwwI);
                         ulong[] retRwwI = null;
-                        EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwwI, false);
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwwI, false) != 0) return;
 
                         ccSlaveInfo.rwwOffset = (uint)retRwwI[0];
                         ccSlaveInfo.rwwSize = (uint)retRwwI[1];
@@ -1047,7 +1047,7 @@ namespace EZSocket
             sb.Append("SW0040");
             int blockOffset;
             ulong[] retNetworkNum = null;
-            EZDeviceBlockReadDirect(iefMaster.IsIQR, 1, sb.ToString(), ref retNetworkNum, false);
+            if (EZDeviceBlockReadDirect(iefMaster.IsIQR, 1, sb.ToString(), ref retNetworkNum, false) != 0) return;
             networkNum = (int)retNetworkNum[0];
 
             blockOffset = 0;
@@ -1067,7 +1067,7 @@ namespace EZSocket
                 sb.Append("\\G");
                 sb.Append(sbNumber);
                 ulong[] retValue = null;
-                EZDeviceBlockReadDirect(iefMaster.IsIQR, iefSigInfoSize, sb.ToString(), ref retValue, false);
+                if (EZDeviceBlockReadDirect(iefMaster.IsIQR, iefSigInfoSize, sb.ToString(), ref retValue, false) != 0) break;
 
                 ushort lManufacturerCode = (ushort)retValue[9];
 
@@ -1127,7 +1127,7 @@ namespace EZSocket
                 sb.Append("\\G");
                 sb.Append(rxI);
                 ulong[] retRxI = null;
-                EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRxI, false);
+                if (EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRxI, false) != 0) break;
 
                 ccSlaveInfo.rxOffset = (uint)retRxI[0];
                 ccSlaveInfo.rxSize = (uint)retRxI[1];
@@ -1139,7 +1139,7 @@ namespace EZSocket
                 sb.Append("\\G");
                 sb.Append(ryI);
                 ulong[] retRyI = null;
-                EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRyI, false);
+                if (EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRyI, false) != 0) break;
 
                 ccSlaveInfo.ryOffset = (uint)retRyI[0];
                 ccSlaveInfo.rySize = (uint)retRyI[1];
@@ -1151,7 +1151,7 @@ namespace EZSocket
                 sb.Append("\\G");
                 sb.Append(rwrI);
                 ulong[] retRwrI = null;
-                EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false);
+                if (EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false) != 0) break;
 
                 ccSlaveInfo.rwrOffset = (uint)retRwrI[0];
                 ccSlaveInfo.rwrSize = (uint)retRwrI[1];
@@ -1163,7 +1163,7 @@ namespace EZSocket
                 sb.Append("\\G");
                 sb.Append(rwwI);
                 ulong[] retRwwI = null;
-                EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRwwI, false);
+                if (EZDeviceBlockReadDirect(iefMaster.IsIQR, 2, sb.ToString(), ref retRwwI, false) != 0) break;
 
                 ccSlaveInfo.rwwOffset = (uint)retRwwI[0];
                 ccSlaveInfo.rwwSize = (uint)retRwwI[1];
