@@ -32,7 +32,7 @@ namespace EZSocket
 
         private object lockObj = new object();
 
-        private Thread serachth;
+        private Thread searchThread;
         private List<CPUINFO> foundCpuList = new List<CPUINFO>();
         private CPUINFO nowOpenCpuInfo = null;
         #endregion // Field
@@ -250,9 +250,9 @@ namespace EZSocket
         public void Search()
         {
             //cpu 검색
-            serachth = new Thread(SearchThread);
-            serachth.SetApartmentState(ApartmentState.STA);
-            serachth.Start();
+            searchThread = new Thread(SearchThread);
+            searchThread.SetApartmentState(ApartmentState.STA);
+            searchThread.Start();
         }
 
         public void SearchThread()
@@ -264,7 +264,7 @@ namespace EZSocket
                     return;
                 }
 
-                if (serachth != null && serachth.IsAlive && serachth != Thread.CurrentThread)
+                if (searchThread != null && searchThread.IsAlive && searchThread != Thread.CurrentThread)
                 {
                     return;
                 }
@@ -284,13 +284,13 @@ namespace EZSocket
                 List<CPUINFO> searchCpuList2 = null;
                 eswCommW.GetCpuListOnEther(searchCpuCount2, ref searchCpuList2);
 
-                List<CPUINFO> searchCpuCount3 = null;
-                GetCpuListOnUsb(out searchCpuCount3);
+                List<CPUINFO> searchCpuList3 = null;
+                GetCpuListOnUsb(out searchCpuList3);
 
                 List<CPUINFO> foundCpuList = new List<CPUINFO>();
                 foundCpuList.AddRange(searchCpuList);
                 foundCpuList.AddRange(searchCpuList2);
-                foundCpuList.AddRange(searchCpuCount3);
+                foundCpuList.AddRange(searchCpuList3);
 
 
                 foreach (var cpuInfo in foundCpuList)
@@ -973,19 +973,19 @@ namespace EZSocket
 
                         ccSlaveInfo.StationInfo = (int)retrInfo[0];
 
-                        int rwrI = 992 + ccSigInfoNum * 2;
+                        int rxI = 992 + ccSigInfoNum * 2;
 
 						sb = new StringBuilder();
 						sb.Append("U");
 						sb.Append(ccMaster.XyTop);
 						sb.Append("\\G");
-                        sb.Append(rwrI);
-                        ulong[] retRwrI = null;
+                        sb.Append(rxI);
+                        ulong[] retRxI = null;
 
-                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false) != 0) return;
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRxI, false) != 0) return;
 
-                        ccSlaveInfo.rxOffset = (uint)retRwrI[0];
-                        ccSlaveInfo.rxSize = (uint)retRwrI[1];
+                        ccSlaveInfo.rxOffset = (uint)retRxI[0];
+                        ccSlaveInfo.rxSize = (uint)retRxI[1];
 
                         int ryI = 1120 + ccSigInfoNum * 2;
 						sb = new StringBuilder();
@@ -1000,18 +1000,18 @@ namespace EZSocket
                         ccSlaveInfo.ryOffset = (uint)retRyI[0];
                         ccSlaveInfo.rySize = (uint)retRyI[1];
 
-                        int rwrI2 = 1376 + ccSigInfoNum * 2;
+                        int rwrI = 1376 + ccSigInfoNum * 2;
                         sb = new StringBuilder();
 						sb.Append("U");
 						sb.Append(ccMaster.XyTop);
 						sb.Append("\\G");
-                        sb.Append(rwrI2);
-						ulong[] retRwrI2 = null;
+                        sb.Append(rwrI);
+						ulong[] retRwrI = null;
 
-                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI2, false) != 0) return;
+                        if (EZDeviceBlockReadDirect(ccMaster.IsIQR, 2, sb.ToString(), ref retRwrI, false) != 0) return;
 
-                        ccSlaveInfo.rwrOffset = (uint)retRwrI2[0];
-                        ccSlaveInfo.rwrSize = (uint)retRwrI2[1];
+                        ccSlaveInfo.rwrOffset = (uint)retRwrI[0];
+                        ccSlaveInfo.rwrSize = (uint)retRwrI[1];
 
                         int rwwI = 1248 + ccSigInfoNum * 2;
 						sb = new StringBuilder();
