@@ -751,8 +751,7 @@ namespace EZSocket
 
 
             // Q시리즈
-            CPUINFO searchedCpu = null;
-            searchedCpu = new CPUINFO() { ConnectType = ConnectType.Usb, CpuName = "Q" };
+            CPUINFO searchedCpu = new CPUINFO() { ConnectType = ConnectType.Usb, CpuName = "Q" };
 
             ECMOPEN ecmopen = new ECMOPEN(searchedCpu);
 
@@ -770,7 +769,6 @@ namespace EZSocket
             EZSocketClose();
 
             //L시리즈 
-            searchedCpu = null;
             searchedCpu = new CPUINFO() { ConnectType = ConnectType.Usb, CpuName = "L" };
             ecmopen = new ECMOPEN(searchedCpu);
 
@@ -790,7 +788,6 @@ namespace EZSocket
             EZSocketClose();
 
             //iQR
-            searchedCpu = null;
             searchedCpu = new CPUINFO() { ConnectType = ConnectType.Usb, CpuName = "R" };
             ecmopen = new ECMOPEN(searchedCpu);
 
@@ -897,13 +894,12 @@ namespace EZSocket
 
             const int size = 1;
 
-            sb = new StringBuilder();
 			sb.Append("U");
 			sb.Append(ccMaster.XyTop);
 			sb.Append("\\G");
 			sb.Append(regTotalNumbOfConnectedDevices); 
             ulong[] retLinkScandata = null;
-            if (EZDeviceBlockReadDirect(ccMaster.IsIQR, (uint)size, sb.ToString(), ref retLinkScandata, false) != 0) return;
+            if (EZDeviceBlockReadDirect(ccMaster.IsIQR, size, sb.ToString(), ref retLinkScandata, false) != 0) return;
 
             ccMaster.TotalNumbOfConnectedDevices = (int)retLinkScandata[0];
 
@@ -930,7 +926,6 @@ namespace EZSocket
 				uint lStationType = 0;
 				bool lRegFlg = false;
 				bool lEFFlg = false;
-				ushort lMakerCodeSolnotro = EZSocketWrapper.Const.MakerCodeSolnotro;
 
 				lSigInfo = (ushort)retValue[0];
                 lRegFlg = (lSigInfo & 0x0001) != 0;
@@ -942,7 +937,7 @@ namespace EZSocket
 					lManufacturerCode = (ushort)retValue[2];
 					lStationType = (uint)(retValue[6] | retValue[7] << 16);
 
-					if (lManufacturerCode == lMakerCodeSolnotro || lEFFlg)
+					if (lManufacturerCode == EZSocketWrapper.Const.MakerCodeSolnotro || lEFFlg)
                     {
 						CcSlaveInfo ccSlaveInfo = new CcSlaveInfo() { StationNum = cnt, MakerCode = lManufacturerCode };
 
