@@ -40,11 +40,11 @@ namespace SlmpClient
             ReqPdu.SubCommand = SubCmdIdent;
 
             //要求データの作成
-            byte[] resData = new byte[2];
-            resData[0] = Util.DownByte(ReqNum);
-            resData[1] = Util.UpprByte(ReqNum);
+            byte[] reqData = new byte[2];
+            reqData[0] = Util.DownByte(ReqNum);
+            reqData[1] = Util.UpprByte(ReqNum);
 
-            ReqPdu.ReqData = resData;
+            ReqPdu.ReqData = reqData;
 
             //バイナリデータの作成
             return ReqPdu.GetBinaryReqFrame();

@@ -6,7 +6,7 @@ namespace SlmpClient
         private const ushort CmdIoLink = 0x0613;
 
         //サブコマンド種別
-        private const ushort SubCmdDevParamRd = 0x0000;
+        private const ushort SubCmdMemRd = 0x0000;
 
         //--- Req関連
         private uint    startAddr = 0;
@@ -65,7 +65,7 @@ namespace SlmpClient
         {
             //コマンド指定
             ReqPdu.Command    = CmdIoLink;
-            ReqPdu.SubCommand = SubCmdDevParamRd;
+            ReqPdu.SubCommand = SubCmdMemRd;
 
             //リクエストデータ格納
             byte[] data = new byte[6];

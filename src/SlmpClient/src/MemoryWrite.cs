@@ -6,7 +6,7 @@ namespace SlmpClient
         private const ushort CmdIoLink = 0x1613;
 
         //サブコマンド種別
-        private const ushort SubCmdDevParamRd = 0x0000;
+        private const ushort SubCmdMemWt = 0x0000;
 
         //--- Req関連
         private uint    startAddr = 0;
@@ -81,7 +81,7 @@ namespace SlmpClient
         {
             //コマンド指定
             ReqPdu.Command    = CmdIoLink;
-            ReqPdu.SubCommand = SubCmdDevParamRd;
+            ReqPdu.SubCommand = SubCmdMemWt;
 
             //リクエストデータ格納
             byte[] data = new byte[6 + wdDataBlock.Length*2];

@@ -6,7 +6,7 @@ namespace SlmpClient
         private const ushort CmdIoLink   = 0x3119;
 
         //サブコマンド種別
-        private const ushort SubCmdDevParamRd = 0x0000;
+        private const ushort SubCmdNodeInfoGet = 0x0000;
 
         private const int CorrectResSize = 238;
 
@@ -70,7 +70,7 @@ namespace SlmpClient
         {
             //コマンド指定
             reqPdu.Command    = CmdIoLink;
-            reqPdu.SubCommand = SubCmdDevParamRd;
+            reqPdu.SubCommand = SubCmdNodeInfoGet;
 
             //リクエストデータ格納
             byte[] data = new byte[0];
