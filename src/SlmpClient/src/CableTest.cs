@@ -109,7 +109,7 @@ namespace SlmpClient
             resTestResult = new byte[resPortNum * 2];
             for (int i = 0; i < resPortNum * 2; i++)
             {
-                resTestResult[i] = resData[i + 2];
+                resTestResult[i] = resData[i + MinResData];
             }
 
             return true;

@@ -148,10 +148,10 @@ namespace SlmpClient
             resDataNum = Util.GetUInt16(data[1], data[0]);
 
             //resDataの取得
-            resData = new byte[data.Length - 2];
+            resData = new byte[data.Length - MinResData];
             for(int i=0; i<resData.Length; i++)
             {
-                resData[i] = data[i + 2];
+                resData[i] = data[i + MinResData];
             }
 
             return true;
